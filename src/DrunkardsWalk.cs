@@ -195,7 +195,7 @@ public class DrunkardsWalk
 
             switch (levelDef.floorPlacementCounterType)
             {
-                case LevelDefinition.FloorPlacementCounterType.BY_PERCENTAGE: //by percentage of level size
+                case LevelDefinition.FloorPlacementCounterType.BY_PERCENT: //by percentage of level size
                     if ((float)floorTileCount / grid.Length > levelDef.percentToFill)
                     { complete = true; }
                     break;
