@@ -130,7 +130,7 @@ public class PlayerTests
         Assert.Equal(100u, inventory.assaultAmmo);
 
         Input.SetButton("Fire2", true);
-        Play.Run(64);
+        Play.Run(56);
         Assert.Equal(96u, inventory.assaultAmmo);
         Assert.Equal(health - 40, enemy.health);
 
