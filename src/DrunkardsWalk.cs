@@ -46,6 +46,8 @@ public class DrunkardsWalk
         enemyDictionary = new Dictionary<string, float>();
         chestDictionary = new Dictionary<string, float>();
         hazardDictionary = new Dictionary<string, float>();
+        weaponChestSpawns.Clear();
+        ammoChestSpawns.Clear();
         tilesAndTileMaps = mapTilesAndTileMaps;
         mapInfo = miscMapInformation;
         levelDef = levelDefinition;
@@ -597,13 +599,13 @@ public class DrunkardsWalk
         DetermineObjectSpawns(level);
 
         int checksToStop = 0;
-        while (chestDictionary["Ammo Chest"] > 0)
+        while (chestDictionary["Ammo Chest"] > 0 && ammoChestSpawns.Count > 0)
         {     
             bool isSpawnValid = false;
             do
             {
                 var ammoChest = level.chestPrefabs.ammoChest;
-                var selectedAmmoChestSpawn = ammoChestSpawns[Random.Range(0, ammoChestSpawns.Count - 1)];
+                var selectedAmmoChestSpawn = ammoChestSpawns[Random.Range(0, ammoChestSpawns.Count)];
                 var objectPlacement = new Vector3(selectedAmmoChestSpawn.x + 0.5f, selectedAmmoChestSpawn.y + 0.5f, 0);
                 
                 if (ValidPlacement(objectPlacement, 0, LevelTile.floor) && ValidObjectPlacementFromPlayer(objectPlacement) == true)
@@ -613,26 +615,30 @@ public class DrunkardsWalk
                         isSpawnValid = true;
                         SpawnAnObject(objectPlacement, ammoChest);
                         chestDictionary["Ammo Chest"]--;
-                        ammoChestSpawns.Remove(objectPlacement);
+                        ammoChestSpawns.Remove(selectedAmmoChestSpawn);
                         usedSpawns.Add(objectPlacement);
+                    }
+                    else
+                    {
+                        ammoChestSpawns.Remove(selectedAmmoChestSpawn);
                     }
                 }
                 else
                 {
-                    ammoChestSpawns.Remove(objectPlacement);
+                    ammoChestSpawns.Remove(selectedAmmoChestSpawn);
                 }
 
-            } while (isSpawnValid == false);
+            } while (isSpawnValid == false && ammoChestSpawns.Count > 0);
             
         }
 
-        while (chestDictionary["Weapon Chest"] > 0)
+        while (chestDictionary["Weapon Chest"] > 0 && weaponChestSpawns.Count > 0)
         {
             bool isSpawnValid = false;
             do
             {
                 var weaponChest = level.chestPrefabs.weaponChest;
-                var selectedWeaponChestSpawn = weaponChestSpawns[Random.Range(0, weaponChestSpawns.Count - 1)];
+                var selectedWeaponChestSpawn = weaponChestSpawns[Random.Range(0, weaponChestSpawns.Count)];
                 var objectPlacement = new Vector3(selectedWeaponChestSpawn.x + 0.5f, selectedWeaponChestSpawn.y + 0.5f, 0);
 
                 if (ValidPlacement(objectPlacement, 0, LevelTile.floor) && ValidObjectPlacementFromPlayer(objectPlacement) == true)
@@ -643,25 +649,29 @@ public class DrunkardsWalk
                         SpawnAnObject(objectPlacement, weaponChest);
 
                         chestDictionary["Weapon Chest"]--;
-                        weaponChestSpawns.Remove(objectPlacement);
+                        weaponChestSpawns.Remove(selectedWeaponChestSpawn);
                         usedSpawns.Add(objectPlacement);
+                    }
+                    else
+                    {
+                        weaponChestSpawns.Remove(selectedWeaponChestSpawn);
                     }
                 }
                 else
                 {
-                    weaponChestSpawns.Remove(objectPlacement);
+                    weaponChestSpawns.Remove(selectedWeaponChestSpawn);
                 }
 
-            } while (isSpawnValid == false);            
+            } while (isSpawnValid == false && weaponChestSpawns.Count > 0);            
         }
 
-        while (chestDictionary["Large Weapon Chest"] > 0)
+        while (chestDictionary["Large Weapon Chest"] > 0 && weaponChestSpawns.Count > 0)
         {
             bool isSpawnValid = false;
             do
             {
                 var largeWeaponChest = level.chestPrefabs.largeWeaponChest;
-                var selectedLargeWeaponChestSpawn = weaponChestSpawns[Random.Range(0, weaponChestSpawns.Count - 1)];
+                var selectedLargeWeaponChestSpawn = weaponChestSpawns[Random.Range(0, weaponChestSpawns.Count)];
                 var objectPlacement = new Vector3(selectedLargeWeaponChestSpawn.x + 0.5f, selectedLargeWeaponChestSpawn.y + 0.5f, 0);
 
                 if (ValidPlacement(objectPlacement, 0, LevelTile.floor) && ValidObjectPlacementFromPlayer(objectPlacement) == true)
@@ -672,16 +682,20 @@ public class DrunkardsWalk
                         SpawnAnObject(objectPlacement, largeWeaponChest);
 
                         chestDictionary["Large Weapon Chest"]--;
-                        weaponChestSpawns.Remove(objectPlacement);
+                        weaponChestSpawns.Remove(selectedLargeWeaponChestSpawn);
                         usedSpawns.Add(objectPlacement);
+                    }
+                    else
+                    {
+                        weaponChestSpawns.Remove(selectedLargeWeaponChestSpawn);
                     }
                 }
                 else
                 {
-                    weaponChestSpawns.Remove(objectPlacement);
+                    weaponChestSpawns.Remove(selectedLargeWeaponChestSpawn);
                 }
 
-            } while (isSpawnValid == false);
+            } while (isSpawnValid == false && weaponChestSpawns.Count > 0);
         }
 
         while (chestDictionary["XP Canister"] > 0)

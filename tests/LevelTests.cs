@@ -97,6 +97,29 @@ public class LevelTests
     }
 
     [Fact]
+    public void AmmoChestsSpawnOnlyAtTheLevelsOwnPlacesAndStopWhenThoseRunOut()
+    {
+        ExampleScene scene = Play.Start();
+        LevelGenerator generator = scene.levelGenerator;
+        List<Vector3> AmmoChests() => Children(generator.miscMapInformation.objectParent).Where(obj => obj.name.StartsWith("Ammo Chest")).Select(chest => chest.position).ToList();
+        Assert.Single(AmmoChests());
+
+        // Level 2's walkers never die, so it has no ammo chest places, whatever level 1 left
+        generator.levelSet[1].chanceWalkerDestroy = 0;
+        generator.CreateNewMap();
+        Play.Run(1);
+        Assert.Empty(AmmoChests());
+
+        // Level 1 rolls more ammo chests than it has places
+        generator.levelSet[0].chests.maxAmmoChestsToSpawn = 40;
+        generator.CreateNewMap();
+        Play.Run(1);
+        List<Vector3> ammoChests = AmmoChests();
+        Assert.InRange(ammoChests.Count, 1, 39);
+        Assert.Equal(ammoChests.Count, ammoChests.Distinct().Count());
+    }
+
+    [Fact]
     public void ExplosionDestroysTheWallsWithinItsRadiusAndLaysTheUnderWallTile()
     {
         ExampleScene scene = Play.Start();
