@@ -214,14 +214,16 @@ public class PlayerAimingAndShooting : MonoBehaviour
 
                 // Call the StartShooting() method allocated in our weapon class, giving it all the info it needs to properly create bullets 
                 // in the direction we are aiming
-                currentWeaponInterface.StartShooting(currentAimDirection, this.gameObject);
+                if (currentWeaponInterface != null)
+                    currentWeaponInterface.StartShooting(currentAimDirection, this.gameObject);
             }
         }
         // Else if in this frame we arent shooting but we were shooting in the last one, stop shooting
         else if (shootingLastFrame)
         {
             shootingLastFrame = false;
-            currentWeaponInterface.StopShooting();
+            if (currentWeaponInterface != null)
+                currentWeaponInterface.StopShooting();
         }
     }
 

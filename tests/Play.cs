@@ -9,12 +9,13 @@ static class Play
 {
     public const float Frame = 1 / 64f;
 
-    // A fresh example scene after its first frame, in which level 1 is built
-    public static ExampleScene Start()
+    // A fresh example scene after its first frame, in which level 1 is built; setUp changes the scene before that frame
+    public static ExampleScene Start(System.Action<ExampleScene> setUp = null)
     {
         EngineLoop.Clear();
         Random.InitState(1);
         ExampleScene scene = ExampleScene.Build();
+        setUp?.Invoke(scene);
         EngineLoop.Step(Frame);
         return scene;
     }

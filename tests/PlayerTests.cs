@@ -165,6 +165,18 @@ public class PlayerTests
     }
 
     [Fact]
+    public void PlayerWithoutAWeaponCanPressAndReleaseFire()
+    {
+        ExampleScene unarmed = Play.Start(s => ExampleScene.Set(s.player.GetComponent<PlayerAimingAndShooting>(), "currentWeapon", null));
+        Input.SetButton("Fire2", true);
+        Input.SetButton("Fire1", true);
+        Play.Run(2);
+        Input.SetButton("Fire1", false);
+        Play.Run(1);
+        Assert.Equal(100u, unarmed.player.GetComponent<PlayerInventory>().assaultAmmo);
+    }
+
+    [Fact]
     public void RestockAndDecrementAmmoChangeOnlyTheNamedType()
     {
         inventory.Restock(30, AmmoDefinition.AmmoType.SMG);
