@@ -79,9 +79,13 @@ public class LevelTests
         LevelGenerator generator = scene.levelGenerator;
         Transform levelStart = generator.miscMapInformation.levelStart.transform;
 
+        int scans = 0;
+        AstarPath.OnPostScan += _ => scans++;
+
         generator.SetLevel(2);
         Play.Run(1);
         Assert.Equal("Level 2", generator.levelDefinition.name);
+        Assert.Equal(1, scans);
         Assert.Equal(levelStart.position, scene.player.transform.position);
         Assert.NotNull(generator.GrabGroundTilemap().GetTile(Cell(scene.player.transform.position)));
         int wallObjects = generator.GrabWallTilemap().transform.childCount;
@@ -94,6 +98,7 @@ public class LevelTests
 
         generator.ResetLevel();
         Assert.Equal("Level 1", generator.levelDefinition.name);
+        Assert.Equal(2, scans);
     }
 
     [Fact]
