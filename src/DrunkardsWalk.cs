@@ -429,7 +429,7 @@ public class DrunkardsWalk
                             }
                             
                             // if there is a floor below the wall, then add the shadow tile.
-                            if (PointWithinLevelBounds(x, y - 1) && grid[x, y - 1] != LevelTile.wall)
+                            if (tilesAndTileMaps.detailTileMap != null && PointWithinLevelBounds(x, y - 1) && grid[x, y - 1] != LevelTile.wall)
                             {
                                 tilesAndTileMaps.detailTileMap.SetTile(new Vector3Int(x, y - 1, 0),
                                     levelDef.tileSetDefinition.tileMapper.wallShadows[0]);

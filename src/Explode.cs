@@ -59,7 +59,7 @@ public class Explode : MonoBehaviour
                         tilesAndTileMaps.groundTileMap.SetTile(cell, levelgen.levelDefinition.tileSetDefinition.tileMapper.underWallTile);
 
                         // Remove the detail (shadow) below the destroyed wall
-                        if (tilesAndTileMaps.detailTileMap.GetTile(cell - Vector3Int.up) != null)
+                        if (tilesAndTileMaps.detailTileMap != null && tilesAndTileMaps.detailTileMap.GetTile(cell - Vector3Int.up) != null)
                         {
                             tilesAndTileMaps.detailTileMap.SetTile(cell - Vector3Int.up, null);
                         }

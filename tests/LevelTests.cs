@@ -156,4 +156,20 @@ public class LevelTests
             Assert.Null(details.GetTile(cell - Vector3Int.up));
         });
     }
+
+    [Fact]
+    public void LevelWithoutADetailTilemapIsBuiltAndItsWallsExplode()
+    {
+        ExampleScene scene = Play.Start(s => ((MapGenerationTileInfo)ExampleScene.Get(s.levelGenerator, "mapTilesAndTileMaps")).detailTileMap = null);
+        Play.Run(1);
+        LevelGenerator generator = scene.levelGenerator;
+        Transform wall = Children(generator.GrabWallTilemap().gameObject).First();
+        Explode barrel = Children(generator.miscMapInformation.objectParent).Select(obj => obj.GetComponent<Explode>()).First(explode => explode != null);
+        barrel.transform.position = wall.position;
+
+        barrel.Explosion();
+        Play.Run(1);
+
+        Assert.True(wall == null);
+    }
 }
