@@ -131,7 +131,7 @@ public class DrunkardsWalk
                 // small chance to destroy a walker that isnt the only walker alive, and if so, then spawn a small weapon chest area
                 if (Random.value < levelDef.chanceWalkerDestroy && walkers.Count > 1)
                 {
-                    if (ValidPlacement((Vector3)walkers[i].pos, 0, LevelTile.floor))
+                    if (ValidPlacement(walkers[i].pos, 0, LevelTile.floor))
                     {
                         ammoChestSpawns.Add(walkers[i].pos);
                     }
@@ -220,7 +220,7 @@ public class DrunkardsWalk
     /// <param name="thisWalker">The walker that is being used to check for the spawn.</param>
     void AddWeaponChestSpawn(RandomWalker thisWalker)
     {
-        if (ValidPlacement((Vector3)thisWalker.pos, 0, LevelTile.floor))
+        if (ValidPlacement(thisWalker.pos, 0, LevelTile.floor))
         {
             weaponChestSpawns.Add(thisWalker.pos);
         }
@@ -399,7 +399,7 @@ public class DrunkardsWalk
                     case LevelTile.wall:
                         Vector3Int placement = new Vector3Int(x, y, 0);
 
-                        if (ValidPlacement((Vector3)placement, levelDef.basicRandomWallDepth, LevelTile.wall) == false)
+                        if (ValidPlacement(placement, levelDef.basicRandomWallDepth, LevelTile.wall) == false)
                         {
                             var wallObject = levelDef.basicWallPrefab; // the wall that will be spawned
                             bool isTrapWall = false;
@@ -435,7 +435,7 @@ public class DrunkardsWalk
                                     levelDef.tileSetDefinition.tileMapper.wallShadows[0]);
                             }
                         }
-                        else if (ValidPlacement((Vector3)placement, levelDef.basicRandomWallDepth + 1, LevelTile.wall) == false)
+                        else if (ValidPlacement(placement, levelDef.basicRandomWallDepth + 1, LevelTile.wall) == false)
                         {
                             var wallObject = levelDef.oobWallPrefab; // the wall that will be spawned
                             Vector3 position = new Vector3(x + .5f, y + .5f, 0);

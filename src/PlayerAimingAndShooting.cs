@@ -131,7 +131,7 @@ public class PlayerAimingAndShooting : MonoBehaviour
     private void DetermineAimDirection()
     {
         //the player should look at where the reticle is pointing
-        currentAimDirection = (Vector2)(_Reticle.transform.position - transform.position).normalized;
+        currentAimDirection = (_Reticle.transform.position - transform.position).normalized;
     }
 
     private void SetWeaponPosition()
@@ -176,7 +176,7 @@ public class PlayerAimingAndShooting : MonoBehaviour
         if (playerInput.aimInput)
         {
             // Create a raycast from our player to however far it should go
-            RaycastHit2D hit = Physics2D.Raycast(transform.position, currentAimDirection, Mathf.Infinity, (int)aimCollisionMask);
+            RaycastHit2D hit = Physics2D.Raycast(transform.position, currentAimDirection, Mathf.Infinity, aimCollisionMask);
             // If the raycast hit something, show our aiming line and make it appear between the 2 points
             if (hit)
             {
