@@ -457,29 +457,29 @@ public class DrunkardsWalk
     {
         int x = placementPos.x;
         int y = placementPos.y;
-        int totalNonMatchRequired = 0;
+        int matchingNeighbours = 0;
 
         if (grid[x-1, y] == levelTile)
         {
-            totalNonMatchRequired++;
+            matchingNeighbours++;
         }
 
         if (grid[x + 1, y] == levelTile)
         {
-            totalNonMatchRequired++;
+            matchingNeighbours++;
         }
 
         if (grid[x, y + 1] == levelTile)
         {
-            totalNonMatchRequired++;
+            matchingNeighbours++;
         }
 
         if (grid[x, y - 1] == levelTile)
         {
-            totalNonMatchRequired++;
+            matchingNeighbours++;
         }
 
-        if (totalNonMatchRequired == 4)
+        if (matchingNeighbours == 4)
         {
             return true;
         }
