@@ -39,7 +39,7 @@ public class DrunkardsWalk
     [Tooltip("Max steps that can be taken. Essentially a failsafe if something goes wrong during floor gneeration.")]
     public int iterationSteps = 100000;
 
-    // Called only by MapGenerator.cs, used to start the methods and build the map by procedural drunkard's walk generation
+    // Called only by LevelGenerator.cs, used to start the methods and build the map by procedural drunkard's walk generation
     public void StartMapGeneration(MapGenerationTileInfo mapTilesAndTileMaps, MiscMapInformation miscMapInformation,
         LevelDefinition levelDefinition)
     {
